@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class AskLocalShield : MonoBehaviour {
+
+	public Sprite[] shields = new Sprite[10];
+
+	// Use this for initialization
+	void Start () {
+
+		string shield_Name  = PlayerPrefs.GetString("Local");
+
+		if (shield_Name == string.Empty){
+			shield_Name = "Argentina";
+
+		}
+		else{
+			foreach (Sprite sprite in shields){
+
+				if(sprite.name == shield_Name){
+					GetComponent<SpriteRenderer>().sprite = sprite;
+				}
+			}
+		}
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
