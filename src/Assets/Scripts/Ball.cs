@@ -57,7 +57,11 @@ public class Ball : MonoBehaviour
 
         if (coreGame.GetState() == CoreGame.InGameState.PLAYING)
         {
-            SelectInputPlayer();
+            // Durante un pase el controlado es el que lo espera
+            if (!isPassing)
+            {
+                SelectInputPlayer();
+            }
 
             if (!owner || owner.tag == "PlayerTeam1")
             {
