@@ -21,11 +21,11 @@ namespace UnityEngine
     public class AnimationState
     {
         public float speed = 1f;
-        public float time;
+        internal float time;
         public AnimationClip clip;
         internal bool playing;
 
-        public float normalizedTime { get { return time / clip.length; } set { time = value * clip.length; } }
+        public float normalizedTime { get { return time / clip.length; } }
     }
 
     public class Animation : Component

@@ -49,7 +49,6 @@ namespace UnityEngine
             PlayerPrefs.values.Clear();
             Input.held.Clear();
             Input.EndFrame();
-            Time.timeScale = 1f;
         }
 
         internal static List<T> All<T>() where T : Component

@@ -158,7 +158,6 @@ public class CoreGame : MonoBehaviour
             goalKeeper.SetState(GoalKeeper.GoalKeeper_State.RESTING);
         }
 
-        timeToChangeState = 0f;
         SetState(InGameState.KICK_OFF);
     }
 
