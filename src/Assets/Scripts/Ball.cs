@@ -26,7 +26,7 @@ public class Ball : MonoBehaviour
     public bool pressiPhoneShootButtonEnded;
 
     // Distancia de la pelota a los pies del jugador que la conduce
-    const float DISTANCE_TO_FEET = 0.45f;
+    public const float DISTANCE_TO_FEET = 0.45f;
 
     private bool shootButtonWasPressed;
     private float altura;

@@ -146,7 +146,7 @@ public class CoreGame : MonoBehaviour
 
         // El que saca se pone detrás de la pelota mirándola
         Vector3 dir = kicker.goalPosition.position - centerSpot;
-        dir = new Vector3(dir.x, 0f, dir.z).normalized * 0.45f;
+        dir = new Vector3(dir.x, 0f, dir.z).normalized * Ball.DISTANCE_TO_FEET;
         kicker.transform.position = new Vector3(centerSpot.x - dir.x, kicker.transform.position.y, centerSpot.z - dir.z);
         kicker.transform.LookAt(new Vector3(centerSpot.x, kicker.transform.position.y, centerSpot.z));
         kicker.SetState(Player.Player_State.KICK_OFFER);
