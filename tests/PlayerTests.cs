@@ -35,6 +35,13 @@ public class PlayerTests : Match
         Assert.Same(middler.gameObject, ball.owner);
         Assert.True((ball.transform.position - middler.transform.position).magnitude < 0.6f);
         Assert.True(attacker.initialPosition.z > middler.transform.position.z + 3f);
+
+        // A teammate beside the ball runs on instead of turning on the spot
+        Play(new Vector3(-10f, 0.11f, -11.5f));
+        Place(Find("PlayerTeam1", Player.TypePlayer.MIDDLER), new Vector3(-10f, 0f, -12f));
+        Player defender = Place(Find("PlayerTeam1", Player.TypePlayer.DEFENDER), new Vector3(-11.5f, 0f, -11f));
+        Run(42);
+        Assert.True((defender.transform.position - new Vector3(-11.5f, 0f, -11f)).magnitude > 1f);
     }
 
     [Fact]

@@ -789,7 +789,7 @@ public class Player : MonoBehaviour
         Vector3 dir = (positionBall - transform.position).normalized;
 
         Vector3 localPosInitial = initialPosition + dir * maxDistanceFromPosition;
-        Vector3 newPosLocalSpace = new Vector3(localPosInitial.x, localPosInitial.y, localPosInitial.z);
+        Vector3 newPosLocalSpace = transform.InverseTransformPoint(new Vector3(localPosInitial.x, localPosInitial.y, localPosInitial.z));
 
         //Si esta alejado seguimos al balón
         if (distBall > 5)
