@@ -79,7 +79,7 @@ public class GoalKeeper : MonoBehaviour {
 
 	
 	void  Awake () {
-		smoke = GetComponentInChildren(typeof(ParticleSystem)) as ParticleSystem;
+		smoke = GetComponentInChildren<ParticleSystem>();
 		smoke.Stop();
 	}
 
@@ -108,7 +108,7 @@ public class GoalKeeper : MonoBehaviour {
 
 		radiusCapsule = GetComponent<CapsuleCollider>().radius;
 
-		capsuleCollider = GetComponent(typeof(CapsuleCollider)) as CapsuleCollider;
+		capsuleCollider = GetComponent<CapsuleCollider>();
 		
 		initial_Position = transform.position;
 		
