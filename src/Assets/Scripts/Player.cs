@@ -157,7 +157,7 @@ public class Player : MonoBehaviour
     {
         if (coll.collider.transform.gameObject.tag == "Ball")
         {            
-            if (!gameObject.GetComponent<Player>().temporallyUnselectable)
+            if (!temporallyUnselectable)
             {
                 if (this.Ball)
                 {
@@ -300,19 +300,19 @@ public class Player : MonoBehaviour
         //Creamos el array de players existentes al inicio
         players = new List<GameObject>(GameObject.FindGameObjectsWithTag("PlayerTeam1"));
         oponents = new List<GameObject>(GameObject.FindGameObjectsWithTag("OponentTeam"));
-        resetPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+        resetPosition = transform.position;
 
         if (gameObject.tag == "PlayerTeam1")
         {
-            initialPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-            originalPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+            initialPosition = transform.position;
+            originalPosition = transform.position;
 
         }
 
         if (gameObject.tag == "OponentTeam")
         {
-            initialPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-            originalPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+            initialPosition = transform.position;
+            originalPosition = transform.position;
 
         }
 
@@ -374,7 +374,7 @@ public class Player : MonoBehaviour
                 {
                     if (player != gameObject)
                     {
-                        Vector3 posicionRelativa = transform.InverseTransformPoint(new Vector3(player.transform.position.x, player.transform.position.y, player.transform.position.z));
+                        Vector3 posicionRelativa = transform.InverseTransformPoint(player.transform.position);
                         // Angle between toPlayer and forward, get the angle.
                         float angleBetween = Vector3.Angle(transform.forward, player.transform.position - transform.position);
 
@@ -397,7 +397,7 @@ public class Player : MonoBehaviour
                 {
                     if (player != gameObject)
                     {
-                        Vector3 posicionRelativa = transform.InverseTransformPoint(new Vector3(player.transform.position.x, player.transform.position.y, player.transform.position.z));
+                        Vector3 posicionRelativa = transform.InverseTransformPoint(player.transform.position);
 
                         // Get angle between the two vectors
                         float angleBetween = Vector3.Angle(transform.forward, player.transform.position - transform.position);
@@ -789,16 +789,16 @@ public class Player : MonoBehaviour
         Vector3 dir = (positionBall - transform.position).normalized;
 
         Vector3 localPosInitial = initialPosition + dir * maxDistanceFromPosition;
-        Vector3 newPosLocalSpace = transform.InverseTransformPoint(new Vector3(localPosInitial.x, localPosInitial.y, localPosInitial.z));
+        Vector3 newPosLocalSpace = transform.InverseTransformPoint(localPosInitial);
 
         //Si esta alejado seguimos al balón
         if (distBall > 5)
         {
-            newPosLocalSpace = transform.InverseTransformPoint(new Vector3(localPosInitial.x, localPosInitial.y, localPosInitial.z));
+            newPosLocalSpace = transform.InverseTransformPoint(localPosInitial);
         }//Si al jugador le llega el balón y esta cerca, se queda parado
         else if (distBall > 2 && distBall < 5)
         {
-            newPosLocalSpace = transform.InverseTransformPoint(new Vector3(transform.position.x, transform.position.y, transform.position.z));
+            newPosLocalSpace = transform.InverseTransformPoint(transform.position);
             //Rebotamos
         }
         else if (distBall < 2)
@@ -860,7 +860,6 @@ public class Player : MonoBehaviour
         ray = new Ray(transform.position + capsuleCollider.center + new Vector3(0, 0.5f, 0) + transform.forward * (radiusCapsule + 0.3f), transform.forward);
 
         RaycastHit hitInfo;
-        hitInfo = new RaycastHit();
         int layerScenary = 1 << LayerMask.NameToLayer("Default");
 
 
@@ -1011,7 +1010,7 @@ public class Player : MonoBehaviour
 
                 SelectWalkOrPlay(currentAcceleration);
 
-                Vector3 initialNormPosition = transform.InverseTransformPoint(new Vector3(initialPosition.x, initialPosition.y, initialPosition.z));
+                Vector3 initialNormPosition = transform.InverseTransformPoint(initialPosition);
 
                 TurnControlPlayer(initialPosition);
 
@@ -1053,7 +1052,7 @@ public class Player : MonoBehaviour
 
             case Player_State.RESTING:
                 smoke.Stop();
-                transform.LookAt(new Vector3(Ball.GetComponent<Transform>().position.x, transform.position.y, Ball.GetComponent<Transform>().position.z));
+                transform.LookAt(new Vector3(Ball.transform.position.x, transform.position.y, Ball.transform.position.z));
                 Reposo();
 
                 break;
@@ -1117,7 +1116,7 @@ public class Player : MonoBehaviour
                     if (Ball.owner && Ball.owner.tag == "PlayerTeam1")
                     {
                         currentAcceleration = 0;
-                        stamina += (1) * Time.deltaTime;
+                        stamina += Time.deltaTime;
                         animation.Play("alert");
                         iTween.LookTo(gameObject, Ball.owner.transform.position, 0.5f);
 
