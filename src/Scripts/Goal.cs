@@ -31,11 +31,11 @@ public class Goal : MonoBehaviour {
 
 		if (other.gameObject.tag == "Ball"){
 
-			Vector3 a = other.gameObject.rigidbody.velocity;
+			Vector3 velocity = other.gameObject.rigidbody.velocity;
 
-			a = transform.InverseTransformDirection(a);
+			velocity = transform.InverseTransformDirection(velocity);
 
-			if (a.z < -0.5f || Ball.owner != null && Ball.owner.GetComponent<Player>() != null ){
+			if (velocity.z < -0.5f || Ball.owner != null && Ball.owner.GetComponent<Player>() != null ){
 				Ball.owner = null;
 
 				if (goalKeeper!=null && goalKeeper.tag == "GoalKeeper_Opponent"){

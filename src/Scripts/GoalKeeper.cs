@@ -596,7 +596,7 @@ public class GoalKeeper : MonoBehaviour {
 
 			capsuleCollider.center = new Vector3(0f, 0.91f, 0f);
 			
-			SelectWalkOrPlay(currentAcceleration);
+			SelectWalkOrRun(currentAcceleration);
 				
 			if (Ball.owner){
 				TurnControlPlayer(Ball.gameObject.transform.position + Ball.owner.transform.forward * Ball.owner.GetComponent<Player>().currentAcceleration * 1f);
@@ -634,7 +634,7 @@ public class GoalKeeper : MonoBehaviour {
 
 			capsuleCollider.center = new Vector3(0f, 0.91f, 0f);
 			
-			SelectWalkOrPlay(currentAcceleration);
+			SelectWalkOrRun(currentAcceleration);
 			
 			Vector3 v = transform.InverseTransformPoint(initial_Position);
 			
@@ -659,7 +659,7 @@ public class GoalKeeper : MonoBehaviour {
 	
 	}
 
-	private void SelectWalkOrPlay(float result){
+	private void SelectWalkOrRun(float result){
 		
 		if (result>0.5f){
 			animation.Play("running");

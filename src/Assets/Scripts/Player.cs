@@ -176,8 +176,8 @@ public class Player : MonoBehaviour
                     if (localPos.y < 0.55f)
                     {
                         coll.rigidbody.rotation = Quaternion.identity;
-                        GameObject owner = coll.collider.transform.gameObject;
-                        owner.GetComponent<Ball>().owner = gameObject;
+                        GameObject ballObject = coll.collider.transform.gameObject;
+                        ballObject.GetComponent<Ball>().owner = gameObject;
 
                         if (gameObject.tag == "OponentTeam")
                         {
@@ -223,7 +223,7 @@ public class Player : MonoBehaviour
         }
     }
     
-    void SelectWalkOrPlay(float result)
+    void SelectWalkOrRun(float result)
     {
         if(result > 0.5f)
         {
@@ -365,7 +365,7 @@ public class Player : MonoBehaviour
             Ball.owner = null;
 
             GameObject mejorJugador = null;
-            float dist = 1000;
+            float bestAngle = 1000;
 
             if (this.gameObject.tag == "PlayerTeam1")
             {
@@ -379,10 +379,10 @@ public class Player : MonoBehaviour
                         float angleBetween = Vector3.Angle(transform.forward, player.transform.position - transform.position);
 
                         //Si el jugador esta delante y es el de menor ángulo lo asigna
-                        if (posicionRelativa.z > 0 && angleBetween < dist)
+                        if (posicionRelativa.z > 0 && angleBetween < bestAngle)
                         {
                             // PASA LA PELOTA AL JUGADOR (ángulo menor)
-                            dist = angleBetween;
+                            bestAngle = angleBetween;
                             mejorJugador = player;
                         }
                     }
@@ -403,9 +403,9 @@ public class Player : MonoBehaviour
                         float angleBetween = Vector3.Angle(transform.forward, player.transform.position - transform.position);
 
                         // If in front and angle
-                        if (posicionRelativa.z > 0 && angleBetween < dist)
+                        if (posicionRelativa.z > 0 && angleBetween < bestAngle)
                         {
-                            dist = angleBetween;
+                            bestAngle = angleBetween;
                             mejorJugador = player;
                         }
                     }
@@ -416,7 +416,7 @@ public class Player : MonoBehaviour
 
 
             // Si hay un jugador delante lo mira y le pasa la pelota
-            if (dist != 1000)
+            if (bestAngle != 1000)
             {
                 transform.LookAt(mejorJugador.transform.position);
 
@@ -552,11 +552,11 @@ public class Player : MonoBehaviour
 
                 if (Ball.owner == gameObject)
                 {
-                    SelectWalkOrPlay(currentAcceleration);
+                    SelectWalkOrRun(currentAcceleration);
                 }
                 else
                 {
-                    SelectWalkOrPlay(currentAcceleration);
+                    SelectWalkOrRun(currentAcceleration);
                 }
 
                 if (Ball.owner && Ball.owner == gameObject)
@@ -578,7 +578,7 @@ public class Player : MonoBehaviour
                 actualVelocityPlayer = transform.forward * Time.deltaTime * 2 * Speed * currentAcceleration;
 
                 transform.position += actualVelocityPlayer;
-                SelectWalkOrPlay(currentAcceleration);
+                SelectWalkOrRun(currentAcceleration);
             }
             else
             {
@@ -654,7 +654,7 @@ public class Player : MonoBehaviour
 
         currentAcceleration += accelerationValue * Time.deltaTime;
 
-        SelectWalkOrPlay(currentAcceleration);
+        SelectWalkOrRun(currentAcceleration);
 
         TurnControlPlayer(goalPosition.position);
 
@@ -788,13 +788,13 @@ public class Player : MonoBehaviour
 
         Vector3 dir = (positionBall - transform.position).normalized;
 
-        Vector3 localPosInitial = initialPosition + dir * maxDistanceFromPosition;
-        Vector3 newPosLocalSpace = transform.InverseTransformPoint(localPosInitial);
+        Vector3 targetPosition = initialPosition + dir * maxDistanceFromPosition;
+        Vector3 newPosLocalSpace = transform.InverseTransformPoint(targetPosition);
 
         //Si esta alejado seguimos al balón
         if (distBall > 5)
         {
-            newPosLocalSpace = transform.InverseTransformPoint(localPosInitial);
+            newPosLocalSpace = transform.InverseTransformPoint(targetPosition);
         }//Si al jugador le llega el balón y esta cerca, se queda parado
         else if (distBall > 2 && distBall < 5)
         {
@@ -816,7 +816,7 @@ public class Player : MonoBehaviour
                 actualVelocityPlayer = transform.forward * Time.deltaTime * 2 * Speed * currentAcceleration;
 
                 transform.position += actualVelocityPlayer;
-                SelectWalkOrPlay(currentAcceleration);
+                SelectWalkOrRun(currentAcceleration);
             }
             else
             {
@@ -833,7 +833,7 @@ public class Player : MonoBehaviour
 
             currentAcceleration += accelerationValue * Time.deltaTime;
 
-            SelectWalkOrPlay(currentAcceleration);
+            SelectWalkOrRun(currentAcceleration);
 
             transform.position += transform.forward * 5.5f * Time.deltaTime * stamina * Speed * currentAcceleration;
         }
@@ -1008,15 +1008,15 @@ public class Player : MonoBehaviour
             case Player_State.GO_ORIGIN:
                 currentAcceleration += accelerationValue * Time.deltaTime;
 
-                SelectWalkOrPlay(currentAcceleration);
+                SelectWalkOrRun(currentAcceleration);
 
-                Vector3 initialNormPosition = transform.InverseTransformPoint(initialPosition);
+                Vector3 initialLocalPosition = transform.InverseTransformPoint(initialPosition);
 
                 TurnControlPlayer(initialPosition);
 
                 transform.position += transform.forward * 3 * Time.deltaTime * stamina * Speed * currentAcceleration;
 
-                if (initialNormPosition.magnitude < 1f)
+                if (initialLocalPosition.magnitude < 1f)
                 {
                     state = Player_State.MOVE_AUTOMATIC;
                 }
@@ -1033,13 +1033,13 @@ public class Player : MonoBehaviour
                 timeToRemove += Time.deltaTime;
 
                 //Calculamos la distancia entre nuestra posición inicial y actual
-                float distSucces = (transform.position - initialPosition).magnitude;
+                float distFromInitial = (transform.position - initialPosition).magnitude;
 
                 //Calculamos la distancia entre mi posición actual y la pelota
                 float distBallPos = (transform.position - Ball.transform.position).magnitude;
 
                 //Si mi posición actual respecto a la inicial supera la distancia máxima de desplazamento vuelvo a mi posición inicial
-                if (distSucces > maxDistanceFromPosition)
+                if (distFromInitial > maxDistanceFromPosition)
                 {
                     PlayerComeBack();
                 }
@@ -1069,7 +1069,7 @@ public class Player : MonoBehaviour
                 break;
 
             case Player_State.STOLE_BALL:
-                Vector3 positionBall = new Vector3(Mathf.Round(transform.position.x), transform.position.y, Mathf.Round(transform.position.z));
+                Vector3 roundedPosition = new Vector3(Mathf.Round(transform.position.x), transform.position.y, Mathf.Round(transform.position.z));
                 dirGeneral = (goalKeeperOponent.initial_Position - transform.position).normalized;
                 currentAcceleration += accelerationValue * Time.deltaTime;
 
@@ -1092,7 +1092,7 @@ public class Player : MonoBehaviour
                     ballPosInterpolate = Ball.transform.position;
                 }
                 //Cuando estoy todavía alejado de mi objetivo
-                if ((ballPosInterpolate - positionBall).magnitude > 1f)
+                if ((ballPosInterpolate - roundedPosition).magnitude > 1f)
                 {
                     if (smoke.isStopped)
                     {
@@ -1102,7 +1102,7 @@ public class Player : MonoBehaviour
                     TurnControlPlayer(ballPosInterpolate);
 
                     //Activo la animación en la
-                    SelectWalkOrPlay(currentAcceleration);
+                    SelectWalkOrRun(currentAcceleration);
 
                     //Me muevo hacia delante
                     transform.position += transform.forward * speedOfOponent * Time.deltaTime * stamina * Speed * currentAcceleration;
@@ -1126,7 +1126,7 @@ public class Player : MonoBehaviour
                         TurnControlPlayer(ballPosInterpolate);
 
                         //Activo la animación en la
-                        SelectWalkOrPlay(currentAcceleration);
+                        SelectWalkOrRun(currentAcceleration);
 
                         //Me muevo hacia delante
                         transform.position += transform.forward * speedOfOponent * Time.deltaTime * stamina * Speed * currentAcceleration;
@@ -1228,8 +1228,8 @@ public class Player : MonoBehaviour
             {
                 if (Ball.pressiPhoneShootButton || Input.GetKey(KeyCode.X))
                 {
-                    Vector3 tempo = Camera.main.WorldToScreenPoint(headTransform.position + new Vector3(0, 0.8f, 0));
-                    GUI.DrawTexture(new Rect(tempo.x - 30, Screen.height - tempo.y, barPosition, 10), barTexture);
+                    Vector3 screenPos = Camera.main.WorldToScreenPoint(headTransform.position + new Vector3(0, 0.8f, 0));
+                    GUI.DrawTexture(new Rect(screenPos.x - 30, Screen.height - screenPos.y, barPosition, 10), barTexture);
                     barPosition = (int)(Ball.timeShootButtonPressed * 128);
 
                     if (barPosition >= 63)
@@ -1244,7 +1244,7 @@ public class Player : MonoBehaviour
 
         if (Ball.owner == gameObject || Ball.inputPlayer == gameObject)
         {
-            Vector3 tempo = Camera.main.WorldToScreenPoint(headTransform.position + new Vector3(0, 1, 0));
+            Vector3 screenPos = Camera.main.WorldToScreenPoint(headTransform.position + new Vector3(0, 1, 0));
             if (stamina > 0.7f)
             {
                 GUI.color = Color.green; // Cuando esten descansados serán verdes
@@ -1259,7 +1259,7 @@ public class Player : MonoBehaviour
             }
 
 
-            GUI.DrawTexture(new Rect(tempo.x - 30, Screen.height - tempo.y, (int)(stamina * STAMINA_DIVIDER), 4), barStaminaTexture);
+            GUI.DrawTexture(new Rect(screenPos.x - 30, Screen.height - screenPos.y, (int)(stamina * STAMINA_DIVIDER), 4), barStaminaTexture);
         }
     }
 
