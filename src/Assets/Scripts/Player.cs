@@ -91,7 +91,7 @@ public class Player : MonoBehaviour
 
     float timeToRemove = 3f;
     float timeToPass = 1.0f;
-    public float stamina = 1f;
+    public float stamina = STAMINA_MAX;
     private float periodTimeToFinishWaitForPass = 3f;
     private float timeToFinishWaitForPass = 1.5f;
 
@@ -227,7 +227,7 @@ public class Player : MonoBehaviour
     {
         if(result > 0.5f)
         {
-            animation.CrossFade(stamina < 0.5f ? "runtired" : "running");
+            animation.CrossFade(stamina < STAMINA_MIN ? "runtired" : "running");
         }
         else
         {
